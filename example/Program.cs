@@ -71,7 +71,7 @@ public static class Program
             Engine.Frame();
             if (Engine.frame % 50 == 0)
                 System.Console.WriteLine($"{Engine.frame / 50}s " + string.Join("  ", Engine.objects.Where(g => g.GetComponent<Collider>() != null)
-                    .Select(g => $"{g.name} {Vector3.Round(g.transform.position) + Vector3.Zero}")));
+                    .Select(g => $"{g.name} {Vector3.Round(g.transform.position) + Vector3.Zero}"))); // + Zero turns -0 into 0
         }
     }
 }
