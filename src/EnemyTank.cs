@@ -41,6 +41,7 @@ public class EnemyTank : MonoBehaviour
         //坦克发现并攻击玩家
         //通过角度，距离判断玩家是否进入扫描范围，扫描范围设定为30
         GameObject player = GameObject.FindGameObjectWithTag("Player");
+        if (player == null) return;
         Vector3 direction = player.transform.position - transform.position;
         float angle = Vector3.Angle(direction, transform.forward);
         
@@ -114,6 +115,7 @@ public class EnemyTank : MonoBehaviour
             {
                 //侦查玩家位置，转向玩家并且发射子弹
                 GameObject player =  GameObject.FindWithTag("Player");
+                if (player == null) { state = 0; agent.isStopped = false; continue; }
                 Quaternion rotation = Quaternion.LookRotation(player.transform.position - transform.position);
                 // The Slerp result is overwritten by LookAt on the next line, so the tank always
                 // faces the player fully.

@@ -68,6 +68,9 @@ public class Jobs
         Assert.True(player != null);
         Program.Step("1");
         Assert.True(player == null);
+        Program.Step("50");
+        Assert.Equal(0, Count("Exception"));
+        Assert.All(Tagged("tanks"), tank => Assert.False(tank.GetComponent<NavMeshAgent>().isStopped));
     }
 
     [Fact]
