@@ -59,6 +59,7 @@ public class Jobs
     [Fact]
     public void PlayerLosesAtThirtiethHit()
     {
+        game.enemyTotal = 1; // two tanks on one spawn point shoot each other's shells down
         var control = player.GetComponent<PlayerControl>();
         for (int i = 0; i < 2000 && control.lifePoint > 10; i++) Program.Step("1");
         Assert.Equal(0, Count("you lose"));
