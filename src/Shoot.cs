@@ -29,11 +29,11 @@ public class Shoot : MonoBehaviour
         }
         if (Input.GetMouseButtonDown(1))
         {
-            ute();
+            fireMissiles();
         }
     }
 
-    void ute()
+    void fireMissiles()
     {
         // Every tagged tank collider within scanRange of the player gets its own missile; a tank
         // with several colliders gets several.
