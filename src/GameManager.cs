@@ -29,7 +29,7 @@ public class GameManager : MonoBehaviour
             // Float range up to 1.99 truncates to 0 or 1, so only the first two spawn points are
             // used; spawnPt needs at least two entries.
             int num = (int) Random.Range(0, 1.99f);
-            GameObject a = Instantiate(spawnTank, spawnPt[num].position, spawnPt[num].rotation);
+            Instantiate(spawnTank, spawnPt[num].position, spawnPt[num].rotation);
             yield return new WaitForSeconds(5);
         }
     }

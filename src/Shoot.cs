@@ -46,7 +46,7 @@ public class Shoot : MonoBehaviour
                 {
                    // Each missile is raised 0.5 units per collider index so simultaneous missiles
                    // do not spawn on top of each other.
-                   Rigidbody faMissile = Instantiate(rocket, transform.position + Vector3.up*(float)i*0.5f,
+                   Rigidbody faMissile = Instantiate(rocket, transform.position + Vector3.up*i*0.5f,
                        shootPosition.rotation);
                    faMissile.GetComponent<homingMissile>().targetCube = allTanks[i].gameObject.transform; 
                 }
