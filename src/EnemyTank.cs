@@ -138,7 +138,7 @@ public class EnemyTank : MonoBehaviour
     void EnemyTowardNextPos()
     {
         // Random.Range with floats can return the upper bound, so 0.01 is subtracted; with 3 goals
-        // the index is 0 to 2. An empty goal array gives index -1 and fails.
+        // the index is 0 to 2. An empty goal array gives index 0 and fails.
         num = (int)Random.Range(0, goal.Length-0.01f);
         agent.destination = goal[num].position;
 
